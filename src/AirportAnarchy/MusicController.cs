@@ -70,7 +70,7 @@ namespace AirportAnarchy
 			if (cnt > 30)
 			{
 				cnt = 0;
-				if (Game1.State == GameState.GameSelection) { return; }
+				if (Game1.State == GameState.ChooseAirport) { return; }
 				else if (Game1.State == GameState.Playing || Game1.State == GameState.GameOver || Game1.State == GameState.Paused)
 				{
 					if (MediaPlayer.State == MediaState.Stopped)

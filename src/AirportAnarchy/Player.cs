@@ -15,7 +15,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using CyviLix;
-using CyviLix.Const;
 using System.Text;
 using System.Diagnostics;
 using StringLeakTest;

@@ -278,7 +278,7 @@ namespace AirportAnarchy
             DrawAt(theSpriteBatch, thePosition, null, 1.0f);
         }
 
-        public virtual void DrawAt(SpriteBatch theSpriteBatch, Vector2 thePosition, Color? theCol, float theScale)
+        public virtual void DrawAt(SpriteBatch theSpriteBatch, Vector2 thePosition, Color? theCol, float theScale = 1.0f)
         {
             if (Active)
             {
