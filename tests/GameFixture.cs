@@ -22,7 +22,10 @@ namespace AirportAnarchy.Tests
     {
         readonly BlockingCollection<System.Action> work = new BlockingCollection<System.Action>();
         readonly ManualResetEventSlim started = new ManualResetEventSlim();
-        readonly Thread thread;
+        /// <summary>MonoGame takes the first thread that uses it as its UI thread, so every game runs on this one.</summary>
+        static readonly BlockingCollection<System.Action> games = new BlockingCollection<System.Action>();
+        static readonly Thread thread = StartThread();
+        readonly ManualResetEventSlim exited = new ManualResetEventSlim();
         int frames;
         internal Game1 Game;
         internal VirtualGamePad Pad;
@@ -30,16 +33,24 @@ namespace AirportAnarchy.Tests
         public GameFixture()
         {
             StorageDevice.Root = Path.Combine(Path.GetTempPath(), "aa-tests-" + Guid.NewGuid().ToString("N"));
-            thread = new Thread(() =>
+            games.Add(() =>
             {
                 Game = Program.CreateGame(out Pad);
                 Game.IsFixedTimeStep = false;
                 Game.InactiveSleepTime = TimeSpan.Zero;
                 Game.Components.Add(new Driver(this));
                 Game.Run();
+                exited.Set();
             });
-            thread.Start();
             started.Wait();
+        }
+
+        static Thread StartThread()
+        {
+            var t = new Thread(() => { foreach (var game in games.GetConsumingEnumerable()) game(); });
+            t.IsBackground = true;
+            t.Start();
+            return t;
         }
 
         /// <summary>Runs the action on the game's thread between two frames and waits for it.</summary>
@@ -48,7 +59,7 @@ namespace AirportAnarchy.Tests
             Exception error = null;
             var done = new ManualResetEventSlim();
             work.Add(() => { try { theAction(); } catch (Exception e) { error = e; } done.Set(); });
-            done.Wait();
+            WaitHandle.WaitAny(new[] { done.WaitHandle, exited.WaitHandle });
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
 
@@ -62,7 +73,7 @@ namespace AirportAnarchy.Tests
         public void Frames(int n)
         {
             int target = Volatile.Read(ref frames) + n;
-            while (Volatile.Read(ref frames) < target) Thread.Sleep(1);
+            while (Volatile.Read(ref frames) < target && !exited.IsSet) Thread.Sleep(1);
         }
 
         /// <summary>Presses a key of the pad stand-in for a few frames and lets it go.</summary>
@@ -74,10 +85,18 @@ namespace AirportAnarchy.Tests
             Frames(3);
         }
 
+        public bool Exited(TimeSpan theWait)
+        {
+            return exited.Wait(theWait);
+        }
+
         public void Dispose()
         {
-            work.Add(() => Game.Exit());
-            thread.Join(10000);
+            if (!exited.IsSet)
+            {
+                work.Add(() => Game.Exit());
+                exited.Wait(10000);
+            }
             try { Directory.Delete(StorageDevice.Root, true); } catch (IOException) { }
         }
 
