@@ -40,6 +40,7 @@ namespace AirportAnarchy.Tests
                 Game.InactiveSleepTime = TimeSpan.Zero;
                 Game.Components.Add(new Driver(this));
                 Game.Run();
+                CyviLixG.graphics.Dispose();
                 exited.Set();
             });
             started.Wait();
@@ -83,6 +84,31 @@ namespace AirportAnarchy.Tests
             Frames(3);
             Do(() => Pad.Held.Remove(theKey));
             Frames(3);
+        }
+
+        /// <summary>Holds a key of the pad stand-in for some frames and lets it go.</summary>
+        public void Hold(Keys theKey, int theFrames)
+        {
+            Do(() => Pad.Held.Add(theKey));
+            Frames(theFrames);
+            Do(() => Pad.Held.Remove(theKey));
+            Frames(3);
+        }
+
+        /// <summary>
+        /// From the title menu (its selection reset by Init): the mode's item, then the difficulty
+        /// (Normal is highlighted first) and the airport, each chosen with the pad.
+        /// </summary>
+        internal Player StartGame(int theMode, int theDiff, int theAirport)
+        {
+            Do(() => { Game1.State = GameState.Title; Game.menu.Init(Game.Content); });
+            for (int i = 0; i < theMode; i++) Press(Keys.Down);
+            Press(Keys.A);
+            if (theDiff == 0) Press(Keys.Up);
+            Press(Keys.A);
+            for (int i = 0; i < theAirport; i++) Press(Keys.Down);
+            Press(Keys.A);
+            return Game.player;
         }
 
         public bool Exited(TimeSpan theWait)

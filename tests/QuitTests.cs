@@ -11,7 +11,9 @@ namespace AirportAnarchy.Tests
         public void QuitClosesTheProgram()
         {
             var game = new GameFixture();
-            game.Do(() => Game1.State = GameState.Title);
+            game.Do(() => Game1.State = GameState.PreTitle);
+            game.Press(Keys.Enter);
+            game.Frames(10);
             game.Press(Keys.Up);
             game.Press(Keys.A);
             Assert.True(game.Exited(TimeSpan.FromSeconds(10)));
