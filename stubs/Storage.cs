@@ -10,7 +10,7 @@ namespace Microsoft.Xna.Framework.Storage
     public sealed class StorageDevice
     {
         /// <summary>The folder that holds the containers; tests point it at a temporary folder.</summary>
-        public static string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AirportAnarchy");
+        public static string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "AirportAnarchy");
 
         public bool IsConnected { get { return true; } }
 

@@ -22,9 +22,6 @@ namespace AirportAnarchy.Tests
     {
         readonly BlockingCollection<System.Action> work = new BlockingCollection<System.Action>();
         readonly ManualResetEventSlim started = new ManualResetEventSlim();
-        /// <summary>MonoGame takes the first thread that uses it as its UI thread, so every game runs on this one.</summary>
-        static readonly BlockingCollection<System.Action> games = new BlockingCollection<System.Action>();
-        static readonly Thread thread = StartThread();
         readonly ManualResetEventSlim exited = new ManualResetEventSlim();
         int frames;
         internal Game1 Game;
@@ -33,25 +30,17 @@ namespace AirportAnarchy.Tests
         public GameFixture()
         {
             StorageDevice.Root = Path.Combine(Path.GetTempPath(), "aa-tests-" + Guid.NewGuid().ToString("N"));
-            games.Add(() =>
+            var thread = new Thread(() =>
             {
                 Game = Program.CreateGame(out Pad);
                 Game.IsFixedTimeStep = false;
                 Game.InactiveSleepTime = TimeSpan.Zero;
                 Game.Components.Add(new Driver(this));
                 Game.Run();
-                CyviLixG.graphics.Dispose();
                 exited.Set();
             });
+            thread.Start();
             started.Wait();
-        }
-
-        static Thread StartThread()
-        {
-            var t = new Thread(() => { foreach (var game in games.GetConsumingEnumerable()) game(); });
-            t.IsBackground = true;
-            t.Start();
-            return t;
         }
 
         /// <summary>Runs the action on the game's thread between two frames and waits for it.</summary>
