@@ -94,6 +94,73 @@ namespace AirportAnarchy.Tests
         }
 
         [Fact]
+        public void APassThroughPlaneCrossesWithoutLanding()
+        {
+            Player player = game.StartGame(Menu.ENDLESS, 1, 0);
+            game.Do(() =>
+            {
+                AirplaneController ac = player.GetAirport().AirplaneController();
+                Airplane plane = SpawnArrival(ac);
+                while (plane.Status() != "Passing Through")
+                {
+                    plane.DeActivate();
+                    ac.SpawnPlane();
+                    plane = ac.airplanes.Last();
+                }
+                RunUntil(player, () => !plane.Active || plane.Altitude < 5000, 20000);
+                Assert.False(plane.Active);
+                Assert.Equal(GameState.Playing, Game1.State);
+            });
+        }
+
+        [Fact]
+        public void ThePanelTurnsSpeedsUpAndReroutesASelectedPlane()
+        {
+            Player player = game.StartGame(Menu.ENDLESS, 1, 0);
+            Airplane plane = game.Get(() =>
+            {
+                Airplane arrival = SpawnArrival(player.GetAirport().AirplaneController());
+                RunUntil(player, () => arrival.CanChangeRunway(), 20000);
+                player.SetPosition(arrival.Position + new Vector2(0, -10));
+                return arrival;
+            });
+            game.Press(Keys.A);
+            game.Press(Keys.Up);
+            Assert.False(game.Get(() => plane.CanSpeedUp()));
+            game.Press(Keys.Y);
+            Assert.Equal("FINAL2", game.Get(() => plane.Destination.Label));
+            game.Press(Keys.Right);
+            Assert.Equal("Turning 360 Right", game.Get(() => plane.Status()));
+        }
+
+        [Fact]
+        public void TipsScoreAndSpeedFollowTheirButtonsAndStartPauses()
+        {
+            Player player = game.StartGame(Menu.ARCADE, 1, 0);
+            Assert.Equal(game.Get(() => Game1.saveGameData.ShowTip), game.Get(() => player.ShowTip));
+            game.Press(Keys.B);
+            Assert.False(game.Get(() => player.ShowTip));
+            game.Press(Keys.Escape);
+            Assert.True(game.Get(() => player.ShowTip));
+
+            game.Do(() => game.Pad.Held.Add(Keys.Z));
+            game.Frames(5);
+            Assert.True(game.Get(() => player.IsSpedUp));
+            Assert.Equal(TimeSpan.FromSeconds(1.0 / CyviLixG.SPEEDUP_FACTOR), game.Get(() => game.Game.TargetElapsedTime));
+            game.Do(() => game.Pad.Held.Remove(Keys.Z));
+            game.Frames(5);
+            Assert.False(game.Get(() => player.IsSpedUp));
+
+            game.Press(Keys.Enter);
+            Assert.Equal(GameState.Paused, game.Get(() => Game1.State));
+            game.Press(Keys.Enter);
+            Assert.Equal(GameState.Playing, game.Get(() => Game1.State));
+            game.Press(Keys.Enter);
+            game.Press(Keys.Escape);
+            Assert.Equal(GameState.Title, game.Get(() => Game1.State));
+        }
+
+        [Fact]
         public void PlanesThatMeetAtTheSameHeightCrash()
         {
             Player player = game.StartGame(Menu.ARCADE, 1, 0);

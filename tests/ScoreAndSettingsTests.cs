@@ -69,8 +69,15 @@ namespace AirportAnarchy.Tests
         public void EasyGamesAreNotOnTheBoard()
         {
             Player player = game.StartGame(Menu.ARCADE, 0, 0);
-            game.Do(() => player.AddScore(1000000));
+            game.Do(() => { player.AddScore(1000000); Game1.State = GameState.GameOver; });
             Assert.False(game.Get(() => player.IsHighScore()));
+            List<HighScore> before = game.Get(() => Game1.saveGameData.ScoreList[0].ToList());
+            game.Press(Keys.Y);
+            game.Frames(10);
+            Assert.Equal(GameState.ShowHighScores, game.Get(() => Game1.State));
+            Assert.Equal(before, game.Get(() => Game1.saveGameData.ScoreList[0]));
+            game.Press(Keys.B);
+            Assert.Equal(GameState.Title, game.Get(() => Game1.State));
         }
 
         [Fact]
