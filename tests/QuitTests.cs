@@ -15,14 +15,20 @@ namespace AirportAnarchy.Tests
         public void QuitClosesTheProgram()
         {
             var start = new ProcessStartInfo("dotnet", "AirportAnarchy.dll") { WorkingDirectory = AppContext.BaseDirectory };
-            start.Environment["XDG_DATA_HOME"] = Path.Combine(Path.GetTempPath(), "aa-quit-" + Guid.NewGuid().ToString("N"));
+            string data = Path.Combine(Path.GetTempPath(), "aa-quit-" + Guid.NewGuid().ToString("N"));
+            start.Environment["XDG_DATA_HOME"] = data;
             using (Process program = Process.Start(start))
             {
                 try
                 {
                     string window = Xdotool("search --sync --pid " + program.Id).Split('\n')[0];
-                    Xdotool("windowfocus --sync " + window + " sleep 6");
-                    Xdotool("keydown Return sleep 0.3 keyup Return sleep 2");
+                    Xdotool("windowfocus --sync " + window);
+                    // Start until the first load has written the settings, so the title menu is up.
+                    for (int i = 0; i < 60 && !File.Exists(Path.Combine(data, "AirportAnarchy", "AirportAnarchyTLR_SAVE", "AA_Settings.xml")); i++)
+                    {
+                        Xdotool("keydown Return sleep 0.3 keyup Return sleep 0.7");
+                    }
+                    Xdotool("sleep 1");
                     Xdotool("keydown Up sleep 0.3 keyup Up sleep 0.5");
                     Xdotool("keydown a sleep 0.3 keyup a");
                     Assert.True(program.WaitForExit(10000));
@@ -30,6 +36,7 @@ namespace AirportAnarchy.Tests
                 finally
                 {
                     if (!program.HasExited) program.Kill();
+                    if (Directory.Exists(data)) Directory.Delete(data, true);
                 }
             }
         }
