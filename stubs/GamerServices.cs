@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
-    public enum MessageBoxIcon { None, Error, Warning, Alert }
+    public enum MessageBoxIcon { Warning }
 
     public static class Guide
     {

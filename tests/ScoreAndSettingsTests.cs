@@ -137,6 +137,7 @@ namespace AirportAnarchy.Tests
             game.Press(Keys.B);
             Assert.Equal(GameState.Title, game.Get(() => Game1.State));
             Assert.Equal(changed.Brightness, game.Get(() => Game1.saveGameData.Brightness));
+            Assert.Equal(changed.SoundVolume * CyviLixG.MaxVolume, game.Get(() => Microsoft.Xna.Framework.Audio.SoundEffect.MasterVolume), 3);
         }
 
         [Fact]

@@ -434,9 +434,9 @@ namespace AirportAnarchy
                 }
                 else if (thePlayer.IsPressed(Const.Action.B))
                 {
-                    // Restores the snapshot taken on entry; volumes already sent to the music and
-                    // sound controllers are not re-sent here.
+                    // Restores the snapshot taken on entry, and the volumes that go with it.
                     Game1.saveGameData = Game1.oldSaveGameData;
+                    Game1.SetSaveConfigStuff();
                     Game1.State = GameState.Title;
                 }
                 else if (thePlayer.IsPressed(Const.Action.X))
