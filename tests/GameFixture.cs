@@ -69,10 +69,7 @@ namespace AirportAnarchy.Tests
         /// <summary>Presses a key of the pad stand-in for a few frames and lets it go.</summary>
         public void Press(Keys theKey)
         {
-            Do(() => Pad.Held.Add(theKey));
-            Frames(3);
-            Do(() => Pad.Held.Remove(theKey));
-            Frames(3);
+            Hold(theKey, 3);
         }
 
         /// <summary>Holds a key of the pad stand-in for some frames and lets it go.</summary>
@@ -98,11 +95,6 @@ namespace AirportAnarchy.Tests
             for (int i = 0; i < theAirport; i++) Press(Keys.Down);
             Press(Keys.A);
             return Game.player;
-        }
-
-        public bool Exited(TimeSpan theWait)
-        {
-            return exited.Wait(theWait);
         }
 
         public void Dispose()
