@@ -12,7 +12,16 @@ namespace Microsoft.Xna.Framework.Storage
         /// <summary>The folder that holds the containers; tests point it at a temporary folder.</summary>
         public static string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "AirportAnarchy");
 
-        public bool IsConnected { get { return true; } }
+        /// <summary>The device is there while its folder is, or can be made.</summary>
+        public bool IsConnected
+        {
+            get
+            {
+                try { Directory.CreateDirectory(Root); return true; }
+                catch (IOException) { return false; }
+                catch (UnauthorizedAccessException) { return false; }
+            }
+        }
 
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
