@@ -10,8 +10,8 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public static class Guide
     {
-        /// <summary>No overlay is ever drawn over the game.</summary>
-        public static bool IsVisible { get { return false; } }
+        /// <summary>True while a message box is open, from its Begin to its End.</summary>
+        public static bool IsVisible { get; private set; }
 
         /// <summary>Only a test's own call sets this to false.</summary>
         public static bool SimulateTrialMode = true;
@@ -26,6 +26,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static IAsyncResult BeginShowMessageBox(PlayerIndex player, string title, string text,
             string[] buttons, int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)
         {
+            IsVisible = true;
             Console.WriteLine("[{0}] {1}: {2} ({3})", icon, title, text, string.Join(", ", buttons));
             var result = new CompletedResult(state, (int?)focusButton);
             if (callback != null) callback(result);
@@ -34,6 +35,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static int? EndShowMessageBox(IAsyncResult result)
         {
+            IsVisible = false;
             return (int?)((CompletedResult)result).Value;
         }
     }
