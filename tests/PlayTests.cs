@@ -33,17 +33,36 @@ namespace AirportAnarchy.Tests
         /// <summary>Stops further spawns and brings in one plane that lands here.</summary>
         static Airplane SpawnArrival(AirplaneController ac)
         {
+            return Spawn(ac, false);
+        }
+
+        /// <summary>
+        /// Clears the sky, stops further spawns and draws spawns until one passes through, or
+        /// lands, as asked.
+        /// </summary>
+        static Airplane Spawn(AirplaneController ac, bool passThrough)
+        {
             foreach (Airplane a in ac.airplanes.Where(a => a.Active && a.IsInAir)) a.DeActivate();
             ac.SetDelayDecay(100000);
             ac.Update(STEP);
             Airplane plane = ac.airplanes.Last();
-            while (plane.Status() == "Passing Through")
+            while ((plane.Status() == "Passing Through") != passThrough)
             {
                 plane.DeActivate();
                 ac.SpawnPlane();
                 plane = ac.airplanes.Last();
             }
             return plane;
+        }
+
+        /// <summary>Puts a second plane the offset away from the first one, at its height.</summary>
+        static Airplane SpawnOnTopOf(AirplaneController ac, Airplane one, Vector2 theOffset)
+        {
+            ac.SpawnPlane();
+            Airplane two = ac.airplanes.Last();
+            two.SetPosition(one.Position + theOffset);
+            two.Altitude = one.Altitude;
+            return two;
         }
 
         [Fact]
@@ -99,14 +118,7 @@ namespace AirportAnarchy.Tests
             Player player = game.StartGame(Menu.ENDLESS, 1, 0);
             game.Do(() =>
             {
-                AirplaneController ac = player.GetAirport().AirplaneController();
-                Airplane plane = SpawnArrival(ac);
-                while (plane.Status() != "Passing Through")
-                {
-                    plane.DeActivate();
-                    ac.SpawnPlane();
-                    plane = ac.airplanes.Last();
-                }
+                Airplane plane = Spawn(player.GetAirport().AirplaneController(), true);
                 RunUntil(player, () => !plane.Active || plane.Altitude < 5000, 20000);
                 Assert.False(plane.Active);
                 Assert.Equal(GameState.Playing, Game1.State);
@@ -168,10 +180,7 @@ namespace AirportAnarchy.Tests
             {
                 AirplaneController ac = player.GetAirport().AirplaneController();
                 Airplane one = SpawnArrival(ac);
-                ac.SpawnPlane();
-                Airplane two = ac.airplanes.Last();
-                two.SetPosition(one.Position + new Vector2(5, 0));
-                two.Altitude = one.Altitude;
+                Airplane two = SpawnOnTopOf(ac, one, new Vector2(5, 0));
                 player.SetScore(0);
                 player.Update(STEP);
                 Assert.False(one.Active);
@@ -184,10 +193,7 @@ namespace AirportAnarchy.Tests
             game.Do(() =>
             {
                 AirplaneController ac = player.GetAirport().AirplaneController();
-                Airplane one = SpawnArrival(ac);
-                ac.SpawnPlane();
-                ac.airplanes.Last().SetPosition(one.Position);
-                ac.airplanes.Last().Altitude = one.Altitude;
+                SpawnOnTopOf(ac, SpawnArrival(ac), Vector2.Zero);
                 player.Update(STEP);
                 Assert.Equal(GameState.GameOver, Game1.State);
             });
