@@ -163,13 +163,16 @@ namespace AirportAnarchy
             Viewport = pFrameViewport[0];
             pFrameWidth = width;
             pFrameHeight = height;
+
+            BoundingRectangle = new RotatedRectangle(new Rectangle((int)Position.X, (int)Position.Y, Width(), Height()), Rotation);
         }
 
         public virtual void SetTexture(Texture2D theTex)
         {
             mTexture = theTex;
-            // The frame size becomes the whole new texture. Any animation frames set earlier are
-            // kept, so Viewport can still point at old regions.
+            // The frame and Viewport become the whole new texture. Any animation frames set
+            // earlier are kept and take over again at the next frame change.
+            Viewport = new Rectangle(0, 0, mTexture.Width, mTexture.Height);
             pFrameWidth = mTexture.Width;
             pFrameHeight = mTexture.Height;
 
@@ -358,7 +361,7 @@ namespace AirportAnarchy
         public void Spawn(Vector2 coords)
         {
             Active = true;
-            Position = coords;
+            SetPosition(coords);
 
             //force restart animation if there was one
             if (IsAnimation)
