@@ -168,11 +168,11 @@ namespace AirportAnarchy {
 	        return direction;
         }
 
-        public Boolean isAtWaypoint() {
+        public Boolean isAtWaypoint(float elapsedTime) {
             
-	        // A one-unit tolerance, so a plane moving more than about 2 units per frame can step
-	        // past the waypoint without matching.
-	        if ( Math.Abs(Vector2.Distance(Position, Destination.Position)) < 1f){
+	        // The tolerance is this frame's step, and at least one unit, so a fast plane can't
+	        // step past the waypoint without matching.
+	        if ( Math.Abs(Vector2.Distance(Position, Destination.Position)) < Math.Max(1f, Speed(elapsedTime))){
                 return true;
             }
 	        return false;
@@ -223,10 +223,11 @@ namespace AirportAnarchy {
 	    }
         public void UpdateHeading360(float elapsedTime) {
             
-	        // On the last step the remaining angle is applied, the turn is recorded as complete
+	        // On the last step the remaining angle (negative after an overshoot) is applied as it
+	        // is, so the whole turn comes to exactly 2 PI; the turn is recorded as complete
 	        // and the 360 mode is cleared. Left adds to Heading and right subtracts.
 	        if (( Math.PI+Math.PI) - _turned360 < MaxTurn()) {
-		        Heading += (Math.PI+Math.PI - _turned360) * ( _turn360 == Turn360.Left ? 1 : -1 ) * Speed(elapsedTime);
+		        Heading += (Math.PI+Math.PI - _turned360) * ( _turn360 == Turn360.Left ? 1 : -1 );
 		        _turned360 = (Math.PI+Math.PI);
 		        Set360Turn(Turn360.None);
 	        } else {
@@ -387,7 +388,7 @@ namespace AirportAnarchy {
                     SoundFX.Play(Destination.SoundFX);
                     playedWaypointSoundFX = true;
                 }
-		        if (this.isAtWaypoint()) {
+		        if (this.isAtWaypoint(elapsedTime)) {
 			        // Arrival work runs once only. While the plane is waiting for a free slot,
 			        // later frames at the same spot skip it and only retry the allocator.
 			        if (!this.IsWaitingForWaypoint) {
