@@ -88,6 +88,8 @@ namespace AirportAnarchy
 			Color[] retVal = new Color[40 * 40];
 			rendertarget.GetData(retVal);
 			theNewTexture.SetData(retVal);
+			sbatch.Dispose();
+			rendertarget.Dispose();
 
 			return theNewTexture;
 		}
@@ -217,7 +219,8 @@ namespace AirportAnarchy
 					// j starts at i + 1 so each pair is tested once.
 					for (int j = i + 1; j < this.airplanes.Count; j++)
 					{
-						if (this.airplanes[j].Active)
+						// Plane i may have crashed into an earlier j this frame.
+						if (this.airplanes[i].Active && this.airplanes[j].Active)
 						{
 							// The cheap tests run first: altitude gap, then rectangles, then the
 							// per-pixel test.

@@ -98,9 +98,8 @@ namespace AirportAnarchy {
                 // Inactive entries are reused before the list grows, so the list never shrinks
                 // during play and only Reset empties it.
                 if(!floaters[i].Active) {
-                    // A reused slot is always made active, whatever theActive says; only a new
-                    // entry takes theActive.
-                    floaters[i].Active = true;
+                    // A reused slot takes theActive, as a new entry does.
+                    floaters[i].Active = theActive;
                     floaters[i].Score = theScore;
                     floaters[i].Position = thePos + new Vector2(20.0f - mathoffset + 5, -28.0f);
                     floaters[i].TTL = theTTL;

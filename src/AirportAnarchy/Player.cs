@@ -708,9 +708,9 @@ namespace AirportAnarchy
                     TipController.DrawTip(sbatch, _tipFont, new Vector2(640, 650));
                 }
 
-                // A lost pad pauses the game. This is checked during drawing, so it applies on the
-                // next Update.
-                if (!IsConnected()) Game1.State = GameState.Paused;
+                // A lost pad pauses the game, and its sounds, as Start does. This is checked during
+                // drawing, so it applies on the next Update.
+                if (!IsConnected()) { SoundFX.PauseAll(); Game1.State = GameState.Paused; }
 
             }
             else if (Game1.State == GameState.Paused)

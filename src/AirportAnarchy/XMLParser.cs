@@ -23,9 +23,7 @@ namespace AirportAnarchy
         /// </summary>
         public static void LoadXML(ContentManager content, Airport ap, string filename)
         {
-            // The reader is never disposed, so the file handle stays open until the reader is
-            // collected.
-            XmlReader reader = XmlReader.Create(filename);
+            using XmlReader reader = XmlReader.Create(filename);
 
             while (reader.Read())
             {
@@ -55,7 +53,7 @@ namespace AirportAnarchy
         /// </summary>
         public static void LoadXML(ContentManager content, IController theObj, string filename)
         {
-            XmlReader reader = XmlReader.Create(filename);
+            using XmlReader reader = XmlReader.Create(filename);
 
             while (reader.Read())
             {
@@ -87,7 +85,7 @@ namespace AirportAnarchy
         /// </summary>
         public static void LoadXML(GameInput gInp, string filename)
         {
-            XmlReader reader = XmlReader.Create(filename);
+            using XmlReader reader = XmlReader.Create(filename);
 
             while (reader.Read())
             {
@@ -111,7 +109,7 @@ namespace AirportAnarchy
         /// </summary>
         public static void LoadXML(ContentManager theContent, string filename)
         {
-            XmlReader reader = XmlReader.Create(filename);
+            using XmlReader reader = XmlReader.Create(filename);
 
             while (reader.Read())
             {
