@@ -113,10 +113,9 @@ namespace CyviLix
             // pieces. An empty string gives an empty list. A null string throws.
             List<string> charArray = new List<string>();
 
-            // Input is trimmed to 20 * 65 - 1 = 1299 characters, which is one short of the full
-            // 1300. The last piece therefore holds 64 characters.
+            // Input is trimmed to 20 * 65 = 1300 characters, so the last piece holds 65.
             if (s.Length > 20 * SplitCharLength)
-                s = s.Substring(0, 20 * SplitCharLength - 1);
+                s = s.Substring(0, 20 * SplitCharLength);
 
             // Every piece starts at a multiple of SplitCharLength. For example, 140 characters
             // give pieces of 65, 65 and 10.

@@ -64,8 +64,8 @@ namespace CyviLix
                 for (int x = 0; x < textureWidth; x++)
                 {
                     // top is the first row with any opaque pixel and bottom the last, shared by
-                    // all glyphs. height is bottom - top, so a glyph spanning rows 2..17 gives
-                    // height 15, one row short of the ink.
+                    // all glyphs. height counts both, so a glyph spanning rows 2..17 gives
+                    // height 16.
                     if (surfaceColors[x][y].A > 0)
                     {
                         if (top == -1) { top = y; }
@@ -74,7 +74,7 @@ namespace CyviLix
                 }
             }
 
-            height = bottom - top;
+            height = bottom - top + 1;
             int currentIndex = 0;
             int spotStart = -1;
 
