@@ -97,6 +97,22 @@ namespace AirportAnarchy.Tests
         }
 
         [Fact]
+        public void AFastPlaneReachesItsWaypointInsteadOfCirclingIt()
+        {
+            Player player = game.StartGame(Menu.ENDLESS, 1, 0);
+            game.Do(() =>
+            {
+                Airplane plane = SpawnArrival(player.GetAirport().AirplaneController());
+                Waypoint first = plane.Destination;
+                // Three units a frame, heading straight at the waypoint from four and a half away.
+                plane.maxSpeed = 3;
+                plane.SetPosition(first.Position + new Vector2(4.5f, 0));
+                plane.Heading = plane.getWaypointDirection();
+                RunUntil(player, () => plane.Destination != first, 5);
+            });
+        }
+
+        [Fact]
         public void TheReticuleSelectsAPlaneAndYSendsItToTheRunway()
         {
             Player player = game.StartGame(Menu.ARCADE, 1, 0);

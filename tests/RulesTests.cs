@@ -51,6 +51,36 @@ namespace AirportAnarchy.Tests
         }
 
         [Fact]
+        public void SpritesKeepTheirCollisionRectangleAndFrameWithThem()
+        {
+            game.Do(() =>
+            {
+                var sprite = new Sprite();
+                sprite.SetTexture(new Texture2D(game.Game.GraphicsDevice, 128, 64));
+                Assert.Equal(new Rectangle(0, 0, 128, 64), sprite.Viewport);
+                sprite.SetAnimation(64, 64, new[] { new Vector3(0, 0, 1), new Vector3(64, 0, 1) }, true);
+                Assert.Equal(new Rectangle(0, 0, 64, 64), sprite.BoundingRectangle.CollisionRectangle);
+                sprite.Spawn(new Vector2(300, 200));
+                Assert.Equal(new Rectangle(300, 200, 64, 64), sprite.BoundingRectangle.CollisionRectangle);
+            });
+        }
+
+        [Fact]
+        public void FontGlyphsSpanEveryRowOfTheirInk()
+        {
+            game.Do(() =>
+            {
+                var texture = new Texture2D(game.Game.GraphicsDevice, 5, 4);
+                var data = new Color[20];
+                data[5] = data[10] = data[7] = data[12] = Color.White;   // columns 0 and 2, rows 1 and 2
+                texture.SetData(data);
+                var font = new CyviLix.PrettyFont();
+                font.Init(texture, "AZ");
+                Assert.Equal(2, font.MeasureStringY());
+            });
+        }
+
+        [Fact]
         public void OnlyActiveSpawnsAreDrawnAndLandedOnesNever()
         {
             game.Do(() =>
