@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using System.Diagnostics;
 
 using Microsoft.Xna.Framework.Input;
+using CyviLix;
 
 
 namespace AirportAnarchy {
@@ -99,8 +100,8 @@ namespace AirportAnarchy {
         }
         public Airplane(AirplaneTemplate apt, int theValue) {
             maxSpeed = apt.maxSpeed;
-            targetSpeed = (int)100;
-            speed = (int)100;
+            targetSpeed = 100;
+            speed = 100;
             speedRateOfChange = 0f;
             maxTurn = apt.maxTurn;
             this.Depth = 0.5f;
@@ -109,9 +110,9 @@ namespace AirportAnarchy {
             _apt = apt;
             
             SetTexture(apt.Texture);
-            Altitude = (int)5000;
+            Altitude = CyviLixG.DefaultAltitude;
             IsChangeAltitude = false;
-            groundSpeed = 0.2f;
+            groundSpeed = CyviLixG.GroundSpeed;
             IsInAir = true;
             WaitUntilFacingWaypoint = false;
             _hasTurned = false;
@@ -152,7 +153,7 @@ namespace AirportAnarchy {
         }
         public double MaxTurn() {
 	        if (!IsInAir) {
-		        return 0.1;       // Cheat taxiing
+		        return CyviLixG.GroundTurn;       // Cheat taxiing
 		    }
 	        return maxTurn;
         }
@@ -172,15 +173,15 @@ namespace AirportAnarchy {
             
 	        // The tolerance is this frame's step, and at least one unit, so a fast plane can't
 	        // step past the waypoint without matching.
-	        if ( Math.Abs(Vector2.Distance(Position, Destination.Position)) < Math.Max(1f, Speed(elapsedTime))){
+	        if ( Math.Abs(Vector2.Distance(Position, Destination.Position)) < Math.Max(Waypoint.WAYPOINT_RADIUS, Speed(elapsedTime))){
                 return true;
             }
 	        return false;
         }
-        public void SetChangeAltitude(float v1, float v2) {
+        public void SetChangeAltitude(float theStartAltitude, float theEndAltitude) {
         	this.IsChangeAltitude = true;
-	        this._startAltitude = v1;
-	        this._endAltitude = v2;	
+	        this._startAltitude = theStartAltitude;
+	        this._endAltitude = theEndAltitude;	
         }
 
         public void UpdateHeading(float elapsedTime) {
@@ -259,18 +260,18 @@ namespace AirportAnarchy {
 	        }
             playedWaypointSoundFX = false;
         }
-        public void SetSpeedChange(float v1) {
-	        SetSpeedChange( v1, true );
+        public void SetSpeedChange(float theSpeed) {
+	        SetSpeedChange( theSpeed, true );
         }
         public String FullName() {
 	        return this._fullname;
         }
-        public void SetSpeedChange(float v1, Boolean isPercentage) {
+        public void SetSpeedChange(float theSpeed, Boolean isPercentage) {
 	        this.speedRateOfChange = 0;
 	        this._startSpeed =   this.speed;
             // A non-percentage value is an absolute speed converted to a percent of maxSpeed. For
             // example, 3 with maxSpeed 2 gives 150.
-            this._endSpeed = isPercentage ? v1 : (float)(v1 / this.maxSpeed * 100);
+            this._endSpeed = isPercentage ? theSpeed : (float)(theSpeed / this.maxSpeed * 100);
             this.IsChangeSpeed = true;
         }
 
@@ -311,7 +312,7 @@ namespace AirportAnarchy {
 					        _status = strWaitingToTaxi;
 					        AddScore((int)(value));
 					        AddCompleteFlight();
-					        value = (int)3000;
+					        value = AirplaneController.TAKEOFF_VALUE;
 					        SoundFX.Play("ready");
 				        }
 			        }
@@ -370,13 +371,13 @@ namespace AirportAnarchy {
 		        }
 		        if (this.isAborted) {
 			        // An aborted landing climbs at 2000 per second and is capped at 5000.
-			        if (this.Altitude != 5000) {
-                        double delta = 2000 * elapsedTime;
-				        this.Altitude = this.Altitude + delta > 5000 ? 5000 : this.Altitude + (float)delta;
+			        if (this.Altitude != CyviLixG.DefaultAltitude) {
+                        double delta = CyviLixG.AbortAltitudeRate * elapsedTime;
+				        this.Altitude = this.Altitude + delta > CyviLixG.DefaultAltitude ? CyviLixG.DefaultAltitude : this.Altitude + (float)delta;
 			        }
 		        } else if (this.IsChangeAltitude) {
 			        float totalDistance = Math.Abs(Vector2.Distance(_lastPosition, Destination.Position));
-                    float distanceLeft = Math.Abs(Vector2.Distance(Position, (Vector2)Destination.Position));
+                    float distanceLeft = Math.Abs(Vector2.Distance(Position, Destination.Position));
 
                     // Altitude is interpolated by the share of the leg covered since the last
                     // waypoint. For example, halfway from 5000 to 0 gives 2500.
@@ -416,7 +417,7 @@ namespace AirportAnarchy {
 		        }
 	        }
 	        // Higher planes draw above lower ones. At 5000 the depth is 0.65.
-	        this.Depth = 0.6f + (this.Altitude) * 0.00001f;
+	        this.Depth = CyviLixG.Layer_Airplane + this.Altitude * CyviLixG.Layer_SubInc;
         }
         public float TimeToWaypoint() {
 	        // Speed(1.0f) is the step for one second, so the result is in seconds.
@@ -426,20 +427,20 @@ namespace AirportAnarchy {
         public override void Draw(SpriteBatch theSpriteBatch) {
 	        // The plane is lifted up to 10 pixels in proportion to altitude. Its black shadow is
 	        // offset further, up to (35, 20) at altitude 5000, and drawn just beneath the plane.
-	        DrawAt(theSpriteBatch, Position + new Vector2(0, -10 * Altitude/5000));
+	        DrawAt(theSpriteBatch, Position + new Vector2(0, -10 * Altitude / CyviLixG.DefaultAltitude));
 	        theSpriteBatch.Draw(this.mTexture, 
-			        Position + new Vector2(35 * Altitude / 5000, 30 * Altitude / 5000) + new Vector2(0, -10 * Altitude/5000),
+			        Position + new Vector2(CyviLixG.XShadowStep * Altitude / CyviLixG.DefaultAltitude, CyviLixG.YShadowStep * Altitude / CyviLixG.DefaultAltitude) + new Vector2(0, -10 * Altitude / CyviLixG.DefaultAltitude),
 			        null, Color.Black, Rotation, 
-				        Origin, Scale, SpriteEffects.None, Depth - Altitude * 0.00001f  - 0.0000001f);
+				        Origin, Scale, SpriteEffects.None, Depth - Altitude * CyviLixG.Layer_SubInc  - 0.0000001f);
 	        	
 	        if (this.Debug) {
 		        theSpriteBatch.Draw(_apt.NoseMap, this.Position, Viewport,
 										        this.Col, this.Rotation, this.Origin, this.Scale,
-										        SpriteEffects.None, this.Depth + 0.0001f);
+										        SpriteEffects.None, this.Depth + CyviLixG.Layer_Inc);
 
                 theSpriteBatch.Draw(_apt.TailMap, this.Position, Viewport,
 										        this.Col, this.Rotation, this.Origin, this.Scale,
-										        SpriteEffects.None, this.Depth + 0.0001f);
+										        SpriteEffects.None, this.Depth + CyviLixG.Layer_Inc);
 	        }
 
 	        // Outside the visible area, an offscreen marker is drawn, clamped inside the screen
@@ -447,7 +448,7 @@ namespace AirportAnarchy {
 	        if ( Position.X > -14  && Position.X < 1294 && 
 				        Position.Y > -4 && Position.Y < 744) {
 	        } else {
-                Vector2 pos = Position + new Vector2(0, -10 * (float)Altitude / 5000);
+                Vector2 pos = Position + new Vector2(0, -10 * Altitude / CyviLixG.DefaultAltitude);
                 pos.X = MathHelper.Clamp(pos.X, 16, 1264);
                 pos.Y = MathHelper.Clamp(pos.Y, 16, 704);
 		        Sprites.airplaneOffscreen.DrawAt(theSpriteBatch, pos);
@@ -459,22 +460,22 @@ namespace AirportAnarchy {
     			        // phase.
     			        theSpriteBatch.Draw(Sprites.dot, Position + new Vector2(-32 / 2, 14),
     					        new Rectangle(0,0, (int)(this.loadingTimer * 32f / LOADING_TIMER), 3),
-    					        Color.Red, 0 , new Vector2(0,0) , 1 , SpriteEffects.None, this.Depth + 0.00001f);
+    					        Color.Red, 0 , new Vector2(0,0) , 1 , SpriteEffects.None, this.Depth + CyviLixG.Layer_SubInc);
 				        break;
 			        case LoadingState.Refuelling :
 				        theSpriteBatch.Draw(Sprites.dot, Position + new Vector2(-32 / 2, 14),
 					         new Rectangle(0,0, (int)(this.loadingTimer * 32f / LOADING_TIMER), 3),
-					         Color.Yellow, 0 , new Vector2(0,0) , 1 , SpriteEffects.None, this.Depth + 0.00001f);
+					         Color.Yellow, 0 , new Vector2(0,0) , 1 , SpriteEffects.None, this.Depth + CyviLixG.Layer_SubInc);
 				        break;
 			        case LoadingState.LoadingPassengers :
 				        theSpriteBatch.Draw(Sprites.dot, Position + new Vector2(-32 / 2, 14),
 					        new Rectangle(0,0, (int)(this.loadingTimer * 32f / LOADING_TIMER), 3),
-					        Color.Green, 0 , new Vector2(0,0) , 1 , SpriteEffects.None, this.Depth + 0.00001f);
+					        Color.Green, 0 , new Vector2(0,0) , 1 , SpriteEffects.None, this.Depth + CyviLixG.Layer_SubInc);
 				        break;
 			        case LoadingState.WaitingForPlayer :
 				        theSpriteBatch.Draw(Sprites.passengersLoaded, Position + new Vector2(-32/2, -32/2), null, 
 					        Color.White, 0,
-					        new Vector2(0,0), 0.5f, SpriteEffects.None, Depth + 0.00001f);
+					        new Vector2(0,0), 0.5f, SpriteEffects.None, Depth + CyviLixG.Layer_SubInc);
 				        break;
 		        }
 	        }
@@ -518,7 +519,7 @@ namespace AirportAnarchy {
         public void SetLoadingStateWaitingForPlayer() {
 	        loadingState = LoadingState.WaitingForPlayer;
 	        _status = strWaitingToTaxi;
-	        value = 3000;
+	        value = AirplaneController.TAKEOFF_VALUE;
 	        isLoading = true;
 	        Altitude = 0;
 	        IsInAir = false;
@@ -545,10 +546,10 @@ namespace AirportAnarchy {
         public void PlayerSpeedUp() {
 	        // Speed moves one notch between SLOWDOWN, 100 and SPEEDUP. Any value below 100 rounds
 	        // up to 100.
-	        speed = speed < 100 ? 100 : (int)SPEEDUP;
+	        speed = speed < 100 ? 100 : SPEEDUP;
         }
         public void PlayerSlowDown() {
-	        speed = speed > 100 ? 100 : (int)SLOWDOWN;
+	        speed = speed > 100 ? 100 : SLOWDOWN;
         }
         public void SetCanChangeSpeed(Boolean theVal) {
 	        canChangeSpeed = theVal;
@@ -569,16 +570,16 @@ namespace AirportAnarchy {
         }
         public void AbortLanding() {
 	        // The abort costs 5000 points. In mode 1 it also triggers spawn decay five times.
-	        AddScore(-5000);
-	        if (_apt.AController.player.GetAirport().GetMode() == 1) {
-		        for (int i = 0; i < 5; i++) {
+	        AddScore(Const.ABORT_LANDING);
+	        if (_apt.AController.player.GetAirport().GetMode() == Menu.ENDLESS) {
+		        for (int i = 0; i < Const.ABORT_LANDING_PENALTY_COUNT; i++) {
 			        _apt.AController.DoSpawnDecay();
 		        }
 	        }
 	        this.Destination = wc.waypoints[Destination.SpecialWaypoint];
 	        // _endAltitude is set to 5000 so that arriving at the next waypoint leaves the plane
 	        // at cruise altitude.
-	        _endAltitude = 5000;
+	        _endAltitude = CyviLixG.DefaultAltitude;
 	        isAborted = true;
 	        _status = strLandingAborted;
         }
@@ -660,12 +661,12 @@ namespace AirportAnarchy {
 	        AddScore((int)value);
         }
         public void AddScore(int theScore) {
-	        if (_apt.AController.player.GetAirport().GetMode() == 0) {
+	        if (_apt.AController.player.GetAirport().GetMode() == Menu.ARCADE) {
 		        // Only mode 0 scores. Any score from 0 to 999 is raised to a minimum of 1000.
 		        if (theScore >= 0 && theScore < 1000) {
 			        theScore = 1000;
 		        }
-		        Floater.Add(theScore, Position + new Vector2(0, -10 * (float)Altitude/5000));
+		        Floater.Add(theScore, Position + new Vector2(0, -10 * Altitude / CyviLixG.DefaultAltitude));
 		        _apt.AController.player.AddScore(theScore);
 		        if (theScore > 0 && _status != strWaitingToTaxi) {
                     SoundFX.Play("scoreup");

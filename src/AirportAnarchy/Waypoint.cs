@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using CyviLix;
 
 
 namespace AirportAnarchy
@@ -87,7 +88,7 @@ namespace AirportAnarchy
                             {
                                 // Starts a climb from the current altitude to 5000. SET_LANDING
                                 // instead sets a descent to 0.
-                                ap.SetChangeAltitude(ap.Altitude, 5000);
+                                ap.SetChangeAltitude(ap.Altitude, CyviLixG.DefaultAltitude);
                                 break;
                             }
 
