@@ -12,14 +12,14 @@ using StringLeakTest;
 namespace AirportAnarchy
 {
 	/// <summary>
-	/// Streut die Klassen fuer die Flugzeugsteuerung
+	/// Steuert die Klassen fuer die Flugzeugsteuerung
 	/// -Flugzeugspawnpunkte
 	/// -Wegpunkte
 	/// -Flugzeuge
 	/// </summary>
 	class AirplaneController : IController
 	{
-		public const int TAKEOFF_VALUE = 3000;			//ab dieser elevation muss der airport mode level aufgemacht werden. (per Waypoint definiert!)
+		public const int TAKEOFF_VALUE = 3000;			//Wert eines Flugzeugs fuer den Abflug, sobald es beladen ist
 		private const int MIN_HEIGHT_DIFF = 250;
 		private const float MIN_SPAWN_DELAY = 4f;
 		public const float GLOBAL_SPEED_FACTOR = 0.7f;
@@ -71,21 +71,21 @@ namespace AirportAnarchy
 		public static Texture2D CreateTexture(Texture2D theTex)
 		{
 			SpriteBatch sbatch = new SpriteBatch(CyviLixG.graphics.GraphicsDevice);
-			RenderTarget2D rendertarget = new RenderTarget2D(CyviLixG.graphics.GraphicsDevice, 40, 40);
+			RenderTarget2D rendertarget = new RenderTarget2D(CyviLixG.graphics.GraphicsDevice, Airplane.PLANESIZE, Airplane.PLANESIZE);
 			CyviLixG.graphics.GraphicsDevice.SetRenderTarget(rendertarget);
 			CyviLixG.graphics.GraphicsDevice.Clear(Color.Transparent);
 			sbatch.Begin();
 
 			CyviLixG.graphics.GraphicsDevice.Clear(Color.Transparent);
 			// Centres the texture one pixel up and left, e.g. a 30-wide texture lands at x = 4.
-			sbatch.Draw(theTex, new Vector2((40-theTex.Width)/2-1, (40-theTex.Height)/2-1), Color.White);
+			sbatch.Draw(theTex, new Vector2((Airplane.PLANESIZE-theTex.Width)/2-1, (Airplane.PLANESIZE-theTex.Height)/2-1), Color.White);
 			sbatch.End();
 
 			// Unbinds the target so later draws go to the back buffer again.
 			CyviLixG.graphics.GraphicsDevice.SetRenderTarget(null);
-			Texture2D theNewTexture = new Texture2D(CyviLixG.graphics.GraphicsDevice, 40, 40);
+			Texture2D theNewTexture = new Texture2D(CyviLixG.graphics.GraphicsDevice, Airplane.PLANESIZE, Airplane.PLANESIZE);
 
-			Color[] retVal = new Color[40 * 40];
+			Color[] retVal = new Color[Airplane.PLANESIZE * Airplane.PLANESIZE];
 			rendertarget.GetData(retVal);
 			theNewTexture.SetData(retVal);
 			sbatch.Dispose();
@@ -240,7 +240,7 @@ namespace AirportAnarchy
 										this.airplanes[j].DeActivate();
 										// The penalty appears at the midpoint of both planes.
 										// AddScore applies it only in mode 0.
-										this.AddScore(-40000, (this.airplanes[i].Position + this.airplanes[j].Position) / 2);
+										this.AddScore(Const.CRASH, (this.airplanes[i].Position + this.airplanes[j].Position) / 2);
 
 										if (SoundFX.State("landing") == SoundState.Playing)
 										{
@@ -257,7 +257,7 @@ namespace AirportAnarchy
 
 										// In mode 1 any crash ends the round instead of costing
 										// points.
-										if (player.GetAirport().GetMode() == 1)
+										if (player.GetAirport().GetMode() == Menu.ENDLESS)
 										{
 											Game1.State = GameState.GameOver;
 										}
@@ -307,7 +307,7 @@ namespace AirportAnarchy
 
 		public void AddScore(int theScore, Vector2 thePos)
 		{
-			if (player.GetAirport().GetMode() == 0)
+			if (player.GetAirport().GetMode() == Menu.ARCADE)
 			{
 				player.AddScore(theScore);
 				Floater.Add(theScore, thePos);

@@ -132,12 +132,10 @@ namespace AirportAnarchy
         }
         /// <summary>
         /// Writes default settings and seeds high score tables straight into Game1.saveGameData.
-        /// The sp local is never used.
         /// </summary>
         static void ReadDefaults(XmlReader reader)
         {
             string nodeName = String.Empty;
-            SpawnPoint sp = new SpawnPoint();
             // These stay in place if the file omits the matching element, so any name or display
             // string that is missing shows up in the seeded scores.
             string defaultName = "yuck";
@@ -302,7 +300,7 @@ namespace AirportAnarchy
                         case "maxspeed":
                             // Every speed read from the file is scaled down to 70% at load time.
                             // For example, 10 in the XML becomes 7.
-                            aT.maxSpeed = reader.ReadElementContentAsFloat()*0.7f;
+                            aT.maxSpeed = reader.ReadElementContentAsFloat()*AirplaneController.GLOBAL_SPEED_FACTOR;
                             break;
                         case "maxturn":
                             aT.maxTurn = reader.ReadElementContentAsDouble();
