@@ -125,7 +125,7 @@ namespace AirportAnarchy
             this.GameMode = mode;
             this.GameDiff = diff;
 
-            if (this.GameMode == 0) // Arcade
+            if (this.GameMode == Menu.ARCADE)
             {
                 ac.SetDelayDecay(arcade_spawn[GameDiff]);
             }

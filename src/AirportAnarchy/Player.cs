@@ -108,7 +108,7 @@ namespace AirportAnarchy
         {
             IsPlaneSelected = false;
             // Row height in pixels for each stacked box in the selected-plane panel.
-            ypinc = ABORT_ENDLESS;
+            ypinc = 30;
             completeFlights = 0;
             showScore = true;
             IsSpedUp = false;
@@ -123,7 +123,7 @@ namespace AirportAnarchy
             sprite.LoadContent(theContentManager, theTexture);
             sprite.centreOrigin();
             // The selection marker in Draw uses depth 0.99996, one step past the reticule's depth.
-            sprite.Depth = 0.99995f;
+            sprite.Depth = CyviLixG.Layer_Player;
 
             selectionRectangle = new Rectangle(0, 0, _rectsize * 2, _rectsize * 2);
 
@@ -179,19 +179,19 @@ namespace AirportAnarchy
         {
             sprite.Position += thePosition;
 
-            sprite.Position.X = MathHelper.Clamp(sprite.Position.X, 0, 1280);
-            sprite.Position.Y = MathHelper.Clamp(sprite.Position.Y, 0, 720);
+            sprite.Position.X = MathHelper.Clamp(sprite.Position.X, 0, CyviLixG.XRes);
+            sprite.Position.Y = MathHelper.Clamp(sprite.Position.Y, 0, CyviLixG.YRes);
 
             _updateSelectionRectangle();
         }
 
         /// <summary>
-        /// The 5 px offset equals _rectsize, which centres the 10x10 box from Load on the reticule.
+        /// Taking _rectsize off both coordinates centres the box from Load on the reticule.
         /// </summary>
         private void _updateSelectionRectangle()
         {
-            selectionRectangle.X = (int)sprite.Position.X - 5;
-            selectionRectangle.Y = (int)sprite.Position.Y - 5;
+            selectionRectangle.X = (int)sprite.Position.X - _rectsize;
+            selectionRectangle.Y = (int)sprite.Position.Y - _rectsize;
         }
 
         /// <summary>
@@ -212,9 +212,9 @@ namespace AirportAnarchy
 
             airport.SetModeDiff(gamemode, diff);
 
-            if (gamemode == 0)
+            if (gamemode == Menu.ARCADE)
             {
-                timer = 600f;
+                timer = _arcadeGameMins * 60f;
                 timerStringPrefix.Length = 0;
                 timerStringPrefix.ConcatFormat("{0}", strTimeLeft);
             }
@@ -284,7 +284,7 @@ namespace AirportAnarchy
         /// </summary>
         public void _updateTimer(float elapsedTime)
         {
-            if (airport.GetMode() == 0) // ARCADE
+            if (airport.GetMode() == Menu.ARCADE)
             {
                 if (timer - elapsedTime <= 0f)
                 {
@@ -381,7 +381,7 @@ namespace AirportAnarchy
                 }
                 if (IsPressed(Action.ShowScore))
                 {
-                    showScore = (showScore == true ? false : true);
+                    showScore = !showScore;
 
                 }
                 if (IsPressed(Action.ShowTips))
@@ -444,11 +444,11 @@ namespace AirportAnarchy
                         // In endless mode (1), an abort costs 30 seconds of survival time. The
                         // floating "-30" uses the same altitude lift as the selection marker in
                         // Draw.
-                        if (airport.GetMode() == 1) {
+                        if (airport.GetMode() == Menu.ENDLESS) {
                             // Planes are drawn lifted by 10 px per 5000 altitude. At altitude
                             // 2500, the marker sits 5 px higher.
-                            Floater.Add(-30, selectedPlane.Position + new Vector2(0f, -10 * selectedPlane.Altitude / 5000), 2f, true, true);
-                            _addTimer(-30);
+                            Floater.Add(-ABORT_ENDLESS, selectedPlane.Position + new Vector2(0f, -10 * selectedPlane.Altitude / CyviLixG.DefaultAltitude), 2f, true, true);
+                            _addTimer(-ABORT_ENDLESS);
                         }
                         SoundFX.Play("landing_fade");
                         SoundFX.Play("abort");
@@ -542,8 +542,8 @@ namespace AirportAnarchy
 						HighScoreController.AddHighScore(
 							score_ptr, 
 							HighScoreController.GetName(), 
-							(GetAirport().GetMode() == 0 ? score : (int)timer), 
-							(GetAirport().GetMode() == 0 ? scoreString.ToString() : timerString.ToString()));
+							(GetAirport().GetMode() == Menu.ARCADE ? score : (int)timer), 
+							(GetAirport().GetMode() == Menu.ARCADE ? scoreString.ToString() : timerString.ToString()));
 					}
 
 					MusicController.Title();
@@ -598,7 +598,7 @@ namespace AirportAnarchy
         public bool IsHighScore()
         {
             if ((GetAirport().GetDiff() == 0) ||
-                (GetAirport().GetMode() == 0 ? score : (int)timer) < Game1.saveGameData.ScoreList[score_ptr][5].Score)
+                (GetAirport().GetMode() == Menu.ARCADE ? score : (int)timer) < Game1.saveGameData.ScoreList[score_ptr][5].Score)
             {
                 return false;
             }
@@ -628,23 +628,22 @@ namespace AirportAnarchy
                     int ui_topleftx = airport.UITopLeftX;
                     int ui_toplefty = airport.UITopLeftY;
 
-                    sbatch.Draw(selectedTexture, selectedPlane.Position + new Vector2(0, -10 * selectedPlane.Altitude / 5000), null, Color.White, selectedPlane.GetRotation(), new Vector2(selectedTexture.Width / 2, selectedTexture.Height / 2), 1f, SpriteEffects.None, 0.99996f);
+                    sbatch.Draw(selectedTexture, selectedPlane.Position + new Vector2(0, -10 * selectedPlane.Altitude / CyviLixG.DefaultAltitude), null, Color.White, selectedPlane.GetRotation(), new Vector2(selectedTexture.Width / 2, selectedTexture.Height / 2), 1f, SpriteEffects.None, 0.99996f);
 
 
                     Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
-                    _font.DrawString(sbatch, new Vector2(ui_topleftx - (_font.MeasureStringX(selectedPlane.FullName()) / 2), ui_toplefty + 4), selectedPlane.FullName(), Color.LightSteelBlue, 0.9f);
+                    _font.DrawString(sbatch, new Vector2(ui_topleftx - (_font.MeasureStringX(selectedPlane.FullName()) / 2), ui_toplefty + 4), selectedPlane.FullName(), Color.LightSteelBlue, CyviLixG.Layer_UI);
                     ui_toplefty += ypinc;
 
                     Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
-                    _font.DrawString(sbatch, new Vector2(ui_topleftx - (_font.MeasureStringX(selectedPlane.Status()) / 2), ui_toplefty + 4), selectedPlane.Status(), Enabled, 0.9f);
+                    _font.DrawString(sbatch, new Vector2(ui_topleftx - (_font.MeasureStringX(selectedPlane.Status()) / 2), ui_toplefty + 4), selectedPlane.Status(), Enabled, CyviLixG.Layer_UI);
                     ui_toplefty += ypinc;
 
                     Sprites.dpad.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
-                    // The value 10 here is applied as a pixel nudge to the d-pad labels.
-                    _font.DrawString(sbatch, new Vector2(ui_topleftx - 110 + 4 + _arcadeGameMins, ui_toplefty + 44 - _arcadeGameMins), str360Left, (selectedPlane.Can360() ? Enabled : Disabled), 0.9f);
-                    _font.DrawString(sbatch, new Vector2(ui_topleftx + 110 - 75 - 6, ui_toplefty + 44 - _arcadeGameMins), str360Right, (selectedPlane.Can360() ? Enabled : Disabled), 0.9f);
-                    _font.DrawString(sbatch, new Vector2(ui_topleftx - 32, ui_toplefty + 2), strSpeedUp, (selectedPlane.CanSpeedUp() ? Enabled : Disabled), 0.9f);
-                    _font.DrawString(sbatch, new Vector2(ui_topleftx - 40, ui_toplefty + 86 - 22), strSlowDown, (selectedPlane.CanSlowDown() ? Enabled : Disabled), 0.9f);
+                    _font.DrawString(sbatch, new Vector2(ui_topleftx - 110 + 4 + 10, ui_toplefty + 44 - 10), str360Left, (selectedPlane.Can360() ? Enabled : Disabled), CyviLixG.Layer_UI);
+                    _font.DrawString(sbatch, new Vector2(ui_topleftx + 110 - 75 - 6, ui_toplefty + 44 - 10), str360Right, (selectedPlane.Can360() ? Enabled : Disabled), CyviLixG.Layer_UI);
+                    _font.DrawString(sbatch, new Vector2(ui_topleftx - 32, ui_toplefty + 2), strSpeedUp, (selectedPlane.CanSpeedUp() ? Enabled : Disabled), CyviLixG.Layer_UI);
+                    _font.DrawString(sbatch, new Vector2(ui_topleftx - 40, ui_toplefty + 86 - 22), strSlowDown, (selectedPlane.CanSlowDown() ? Enabled : Disabled), CyviLixG.Layer_UI);
                     // 86 is the height of the d-pad graphic block, not the row height.
                     ui_toplefty += 86;
 
@@ -652,35 +651,35 @@ namespace AirportAnarchy
                     {
                         Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
                         Sprites.y_button.DrawAt(sbatch, new Vector2(ui_topleftx - 96, ui_toplefty + 2));
-                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strAbortLanding, Enabled, 0.9f);
+                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strAbortLanding, Enabled, CyviLixG.Layer_UI);
                         ui_toplefty += ypinc;
                     }
                     if (selectedPlane.CanChangeRunway())
                     {
                         Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
                         Sprites.y_button.DrawAt(sbatch, new Vector2(ui_topleftx - 96, ui_toplefty + 2));
-                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strChangeRunway, Enabled, 0.9f);
+                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strChangeRunway, Enabled, CyviLixG.Layer_UI);
                         ui_toplefty += ypinc;
                     }
                     if (selectedPlane.IsLoaded())
                     {
                         Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
                         Sprites.y_button.DrawAt(sbatch, new Vector2(ui_topleftx - 96, ui_toplefty + 2));
-                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strTaxiRunway, Enabled, 0.9f);
+                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strTaxiRunway, Enabled, CyviLixG.Layer_UI);
                         ui_toplefty += ypinc;
                     }
                     if (selectedPlane.CanSetLineup())
                     {
                         Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
                         Sprites.y_button.DrawAt(sbatch, new Vector2(ui_topleftx - 96, ui_toplefty + 2));
-                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strLineUpRunway, Enabled, 0.9f);
+                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strLineUpRunway, Enabled, CyviLixG.Layer_UI);
                         ui_toplefty += ypinc;
                     }
                     if (selectedPlane.CanSetTakeOff())
                     {
                         Sprites.uibox.DrawAt(sbatch, new Vector2(ui_topleftx, ui_toplefty));
                         Sprites.x_button.DrawAt(sbatch, new Vector2(ui_topleftx - 96, ui_toplefty + 2));
-                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strClearedTakeoff, Enabled, 0.9f);
+                        _font.DrawString(sbatch, new Vector2(ui_topleftx - 70, ui_toplefty + 4), strClearedTakeoff, Enabled, CyviLixG.Layer_UI);
                         ui_toplefty += ypinc;
                     }
 
@@ -690,17 +689,17 @@ namespace AirportAnarchy
                 if (showScore)
                 {
                     Sprites.uiscorebox.DrawAt(sbatch, new Vector2(0, 0));
-                    if (GetAirport().GetMode() == 0)
+                    if (GetAirport().GetMode() == Menu.ARCADE)
                     {
-                        _font.DrawString(sbatch, new Vector2(1150, 6), strScore, Color.White, 0.9f);
-                        _font.DrawString(sbatch, new Vector2(1200, 6), scoreString, (score >= 0 ? Color.LawnGreen : Color.Red), 0.9f);
+                        _font.DrawString(sbatch, new Vector2(1150, 6), strScore, Color.White, CyviLixG.Layer_UI);
+                        _font.DrawString(sbatch, new Vector2(1200, 6), scoreString, (score >= 0 ? Color.LawnGreen : Color.Red), CyviLixG.Layer_UI);
                     }
 
-                    _font.DrawString(sbatch, new Vector2(700, 6), timerStringPrefix, Color.White, 0.9f);
-                    _font.DrawString(sbatch, new Vector2(700 + _font.MeasureStringX(timerStringPrefix), 6), timerString, Color.Yellow, 0.9f);
+                    _font.DrawString(sbatch, new Vector2(700, 6), timerStringPrefix, Color.White, CyviLixG.Layer_UI);
+                    _font.DrawString(sbatch, new Vector2(700 + _font.MeasureStringX(timerStringPrefix), 6), timerString, Color.Yellow, CyviLixG.Layer_UI);
 
-                    _font.DrawString(sbatch, new Vector2(20, 6), strNextPlane, Color.White, 0.9f);
-                    _font.DrawString(sbatch, new Vector2(20 + _font.MeasureStringX(strNextPlane), 6), airport.ac.SpawnDelayString, Color.Yellow, 0.9f);
+                    _font.DrawString(sbatch, new Vector2(20, 6), strNextPlane, Color.White, CyviLixG.Layer_UI);
+                    _font.DrawString(sbatch, new Vector2(20 + _font.MeasureStringX(strNextPlane), 6), airport.ac.SpawnDelayString, Color.Yellow, CyviLixG.Layer_UI);
                 }
                 if (ShowTip)
                 {
@@ -716,51 +715,51 @@ namespace AirportAnarchy
             else if (Game1.State == GameState.Paused)
             {
 
-                _bigFont.DrawString(sbatch, new Vector2(640, 200) - new Vector2( _bigFont.MeasureStringX(strPaused) /2,0), strPaused, Color.Red, 0.9f);
-                _smallFont.DrawString(sbatch, new Vector2(640, 360) - new Vector2(_smallFont.MeasureStringX(strPressToContinue)/2, 0), strPressToContinue, Color.White, 0.9f);
+                _bigFont.DrawString(sbatch, new Vector2(640, 200) - new Vector2( _bigFont.MeasureStringX(strPaused) /2,0), strPaused, Color.Red, CyviLixG.Layer_UI);
+                _smallFont.DrawString(sbatch, new Vector2(640, 360) - new Vector2(_smallFont.MeasureStringX(strPressToContinue)/2, 0), strPressToContinue, Color.White, CyviLixG.Layer_UI);
                 Sprites.start_button.DrawAt(sbatch,
                     new Vector2(640, 360) - new Vector2(_smallFont.MeasureStringX(strPressToContinue) / 2, -6) + new Vector2(_smallFont.MeasureStringX(strPress),0));
                 
-                _smallFont.DrawString(sbatch, new Vector2(640, 420) - new Vector2(_smallFont.MeasureStringX(strPressBackToQuit) / 2, 0), strPressBackToQuit, Color.White, 0.9f);
+                _smallFont.DrawString(sbatch, new Vector2(640, 420) - new Vector2(_smallFont.MeasureStringX(strPressBackToQuit) / 2, 0), strPressBackToQuit, Color.White, CyviLixG.Layer_UI);
                 Sprites.back_button.DrawAt(sbatch,
                     new Vector2(640, 420) - new Vector2(_smallFont.MeasureStringX(strPressBackToQuit) / 2, -6) + new Vector2(_smallFont.MeasureStringX(strPress), 0));
                 if (Game1.IsTrial)
                 {
-                    _smallFont.DrawString(sbatch, new Vector2(640, 480) - new Vector2(_smallFont.MeasureStringX(strPressToBuy) / 2, 0), strPressToBuy, Color.White, 0.9f);
+                    _smallFont.DrawString(sbatch, new Vector2(640, 480) - new Vector2(_smallFont.MeasureStringX(strPressToBuy) / 2, 0), strPressToBuy, Color.White, CyviLixG.Layer_UI);
                     Sprites.x_button.DrawAt(sbatch, 
                         new Vector2(640, 480) - new Vector2(_smallFont.MeasureStringX(strPressToBuy) / 2, 0) + new Vector2(_smallFont.MeasureStringX(strPress), 0));
                 }
             }
             else if (Game1.State == GameState.GameOver)
             {
-                _bigFont.DrawString(sbatch, new Vector2(640, 40) - new Vector2(_bigFont.MeasureStringX(strGameOver) / 2, 0), strGameOver, Color.Red, 0.9f);
+                _bigFont.DrawString(sbatch, new Vector2(640, 40) - new Vector2(_bigFont.MeasureStringX(strGameOver) / 2, 0), strGameOver, Color.Red, CyviLixG.Layer_UI);
 
-                if (GetAirport().GetMode() == 0)
+                if (GetAirport().GetMode() == Menu.ARCADE)
                 {
-                    _medFont.DrawString(sbatch, new Vector2(640, 240) - new Vector2(_medFont.MeasureStringX(strYourScore) / 2, 0), strYourScore, Color.DeepSkyBlue, 0.9f);
-                    _medFont.DrawString(sbatch, new Vector2(640, 300) - new Vector2(_medFont.MeasureStringX(scoreString) / 2, 0), scoreString, Color.White, 0.9f);
+                    _medFont.DrawString(sbatch, new Vector2(640, 240) - new Vector2(_medFont.MeasureStringX(strYourScore) / 2, 0), strYourScore, Color.DeepSkyBlue, CyviLixG.Layer_UI);
+                    _medFont.DrawString(sbatch, new Vector2(640, 300) - new Vector2(_medFont.MeasureStringX(scoreString) / 2, 0), scoreString, Color.White, CyviLixG.Layer_UI);
                 }
                 else
                 {
-                    _medFont.DrawString(sbatch, new Vector2(640, 240) - new Vector2(_medFont.MeasureStringX(strYourTime) / 2, 0), strYourTime, Color.DeepSkyBlue, 0.9f);
-                    _medFont.DrawString(sbatch, new Vector2(640, 300) - new Vector2(_medFont.MeasureStringX(timerString) / 2, 0), timerString, Color.White, 0.9f);
+                    _medFont.DrawString(sbatch, new Vector2(640, 240) - new Vector2(_medFont.MeasureStringX(strYourTime) / 2, 0), strYourTime, Color.DeepSkyBlue, CyviLixG.Layer_UI);
+                    _medFont.DrawString(sbatch, new Vector2(640, 300) - new Vector2(_medFont.MeasureStringX(timerString) / 2, 0), timerString, Color.White, CyviLixG.Layer_UI);
                 }
 
                 if (GetAirport().GetDiff() == 0)
                 {
-                    _smallFont.DrawString(sbatch, new Vector2(640, 440) - new Vector2(_smallFont.MeasureStringX(strScoresNotSavedEasy) / 2, 0), strScoresNotSavedEasy, Color.DeepSkyBlue, 0.9f);
+                    _smallFont.DrawString(sbatch, new Vector2(640, 440) - new Vector2(_smallFont.MeasureStringX(strScoresNotSavedEasy) / 2, 0), strScoresNotSavedEasy, Color.DeepSkyBlue, CyviLixG.Layer_UI);
                 }
                 else if (IsHighScore())
                 {
-                    _medFont.DrawString(sbatch, new Vector2(640, 400) - new Vector2(_medFont.MeasureStringX(strEnterName) / 2, 0), strEnterName, Color.DeepSkyBlue, 0.9f);
+                    _medFont.DrawString(sbatch, new Vector2(640, 400) - new Vector2(_medFont.MeasureStringX(strEnterName) / 2, 0), strEnterName, Color.DeepSkyBlue, CyviLixG.Layer_UI);
                     HighScoreController.Draw(sbatch);
                 }
                 else
                 {
-                    _smallFont.DrawString(sbatch, new Vector2(640, 440) - new Vector2(_smallFont.MeasureStringX(strNoHighScore) / 2, 0), strNoHighScore, Color.DeepSkyBlue, 0.9f);
+                    _smallFont.DrawString(sbatch, new Vector2(640, 440) - new Vector2(_smallFont.MeasureStringX(strNoHighScore) / 2, 0), strNoHighScore, Color.DeepSkyBlue, CyviLixG.Layer_UI);
                 }
 
-                _smallFont.DrawString(sbatch, new Vector2(640, 680) - new Vector2(_smallFont.MeasureStringX(strPressToContinue) / 2, 0), strPressToContinue, Color.White, 0.9f);
+                _smallFont.DrawString(sbatch, new Vector2(640, 680) - new Vector2(_smallFont.MeasureStringX(strPressToContinue) / 2, 0), strPressToContinue, Color.White, CyviLixG.Layer_UI);
 
                 Sprites.y_button.DrawAt(sbatch,
                     new Vector2(640, 680) - new Vector2(_smallFont.MeasureStringX(strPressToContinue) / 2, 0) + new Vector2(_smallFont.MeasureStringX(strPress), 0));
