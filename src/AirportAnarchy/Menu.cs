@@ -185,16 +185,15 @@ namespace AirportAnarchy
                 "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789*");
 
 
-            // Used only so the airports can load, since Airport.Load takes an explosion
-            // controller.
-            ExplosionController tmpE = new ExplosionController();
+            // One pool of explosions, shared by every airport's airplane controller.
+            ExplosionController explosions = new ExplosionController();
             // 25 frames on a 5x5 grid of 64-pixel cells, laid out row by row; frame 7 is at (128,
             // 64).
-            var EB = new Vector3[25];
+            var explosionFrames = new Vector3[25];
             for (int i = 0; i < 5; i++)
                 for (int j = 0; j < 5; j++)
-                    EB[i * 5 + j] = new Vector3(j * 64, i * 64, 0.03f);
-            tmpE.InitialiseEffect(cm, "explosion", EB);
+                    explosionFrames[i * 5 + j] = new Vector3(j * 64, i * 64, 0.03f);
+            explosions.InitialiseEffect(cm, "explosion", explosionFrames);
 
 
 
@@ -206,9 +205,9 @@ namespace AirportAnarchy
             theAirports.Add(new Airport());
             theAirports.Add(new Airport());
 
-            theAirports[0].Load(cm, "XML/airport4.xml", "XML/airplane_templates.xml", tmpE);
-            theAirports[1].Load(cm, "XML/airport5.xml", "XML/airplane_templates.xml", tmpE);
-            theAirports[2].Load(cm, "XML/airport6.xml", "XML/airplane_templates.xml", tmpE);
+            theAirports[0].Load(cm, "XML/airport4.xml", "XML/airplane_templates.xml", explosions);
+            theAirports[1].Load(cm, "XML/airport5.xml", "XML/airplane_templates.xml", explosions);
+            theAirports[2].Load(cm, "XML/airport6.xml", "XML/airplane_templates.xml", explosions);
         }
         /// <summary>
         /// Sets which table ShowHighScores opens on; theMap must be a valid index into theAirports.
@@ -228,9 +227,6 @@ namespace AirportAnarchy
                 {
 
                     GamePadState state = GamePad.GetState(playerIndex);
-                    // This holds the same current state as the line above it, so it cannot tell
-                    // presses apart from held buttons.
-                    GamePadState oldstate = GamePad.GetState(playerIndex);
 
 
 
@@ -441,7 +437,7 @@ namespace AirportAnarchy
                 }
                 else if (thePlayer.IsPressed(Const.Action.X))
                 {
-                    Game1.saveGameData.ShowTip = ((Game1.saveGameData.ShowTip) ? false : true);
+                    Game1.saveGameData.ShowTip = !Game1.saveGameData.ShowTip;
                 }
                 else if (thePlayer.IsPressed(Const.Action.Y))
                 {
@@ -498,7 +494,7 @@ namespace AirportAnarchy
                 if (thePlayer.IsPressed(Const.Action.VolMenu))
                 {
                     // Chooses whether VolInc and VolDec change the music or the sound effects.
-                    SetMusicVol = (SetMusicVol ? false : true);
+                    SetMusicVol = !SetMusicVol;
                     SoundFX.Play("menuup");
                 }
                 if (thePlayer.IsPressed(Const.Action.VolInc) || thePlayer.IsPressed(Const.Action.VolDec))
@@ -507,12 +503,12 @@ namespace AirportAnarchy
                     {
                         // Increase wins if both are pressed; the value is kept between 0 and 1 and
                         // applied at once.
-                        Game1.saveGameData.MusicVolume = MathHelper.Clamp(Game1.saveGameData.MusicVolume + (thePlayer.IsPressed(Const.Action.VolInc) ? VOLUNIT : -0.01f), 0.0f, 1.0f);
+                        Game1.saveGameData.MusicVolume = MathHelper.Clamp(Game1.saveGameData.MusicVolume + (thePlayer.IsPressed(Const.Action.VolInc) ? VOLUNIT : -VOLUNIT), 0.0f, 1.0f);
                         MusicController.SetVolume(Game1.saveGameData.MusicVolume);
                     }
                     else
                     {
-                        Game1.saveGameData.SoundVolume = MathHelper.Clamp(Game1.saveGameData.SoundVolume + (thePlayer.IsPressed(Const.Action.VolInc) ? VOLUNIT : -0.01f), 0.0f, 1.0f);
+                        Game1.saveGameData.SoundVolume = MathHelper.Clamp(Game1.saveGameData.SoundVolume + (thePlayer.IsPressed(Const.Action.VolInc) ? VOLUNIT : -VOLUNIT), 0.0f, 1.0f);
                         SoundFX.SetVolume(Game1.saveGameData.SoundVolume);
 
                     }
@@ -558,27 +554,27 @@ namespace AirportAnarchy
             else if (Game1.State == CyviLix.GameState.Title)
             {
                 menuBigFont.DrawString(sbatch, new Vector2(640, 0) - new Vector2(menuBigFont.MeasureStringX(GAMENAME) / 2, 0.0f),
-                    GAMENAME, Color.White, 0.995f);
+                    GAMENAME, Color.White, CyviLixG.Layer_Top);
 
                 menuFont.DrawString(sbatch, new Vector2(640, 54) - new Vector2(menuFont.MeasureStringX(GAMESUBNAME) / 2, 0.0f),
-                    GAMESUBNAME, Color.WhiteSmoke, 0.995f);
+                    GAMESUBNAME, Color.WhiteSmoke, CyviLixG.Layer_Top);
                 Sprites.cover720.DrawAt(sbatch, new Vector2(640.0f, 360.0f));
                 for (int i = 0; i < menuItems.Count(); i++)
                 {
                     // The list is centred on y=360: for row i, y = 360 - 150 + 50i + 4.
                     menuFont.DrawString(sbatch, new Vector2(640, 360) -
                         new Vector2(menuFont.MeasureStringX(menuItems[i]) / 2, menuItems.Count() * spacer / 2) +
-                        new Vector2(0, spacer * i) + new Vector2(0, 4), menuItems[i], Color.White, 0.995f);
+                        new Vector2(0, spacer * i) + new Vector2(0, 4), menuItems[i], Color.White, CyviLixG.Layer_Top);
                 }
 
 
                 menuSubFont.DrawString(sbatch, new Vector2(640, 580) -
                     new Vector2(menuSubFont.MeasureStringX(menuItemExplanations[selected]) / 2, 0.0f),
-                    menuItemExplanations[selected], Color.Yellow, 0.995f);
+                    menuItemExplanations[selected], Color.Yellow, CyviLixG.Layer_Top);
 
                 menuSubFont.DrawString(sbatch, new Vector2(640, 608) -
                     new Vector2(menuSubFont.MeasureStringX(menuItemExplanations2[selected]) / 2, 0.0f),
-                    menuItemExplanations2[selected], Color.Yellow, 0.995f);
+                    menuItemExplanations2[selected], Color.Yellow, CyviLixG.Layer_Top);
 
 
                 // The selection marker uses the same row spacing as the list, so the two stay
@@ -591,7 +587,7 @@ namespace AirportAnarchy
                 if ((Game1.IsTrial) && (Game1.FlashIsOn))
                 {
                     menuFont.DrawString(sbatch, new Vector2(640, 648) - new Vector2(menuFont.MeasureStringX(strPressToBuy) / 2, 0.0f),
-                        strPressToBuy, Color.White, 0.9f);
+                        strPressToBuy, Color.White, CyviLixG.Layer_UI);
 
                     // The X button is placed after the width of "Press  ", inside the gap in the
                     // text.
@@ -603,10 +599,10 @@ namespace AirportAnarchy
             else if (Game1.State == GameState.ChooseDifficulty)
             {
                 menuBigFont.DrawString(sbatch, new Vector2(640, 0) - new Vector2(menuBigFont.MeasureStringX(GAMENAME) / 2, 0.0f),
-                    GAMENAME, Color.White, 0.995f);
+                    GAMENAME, Color.White, CyviLixG.Layer_Top);
 
                 menuFont.DrawString(sbatch, new Vector2(640, 54) - new Vector2(menuFont.MeasureStringX(GAMESUBNAME) / 2, 0.0f),
-                    GAMESUBNAME, Color.WhiteSmoke, 0.995f);
+                    GAMESUBNAME, Color.WhiteSmoke, CyviLixG.Layer_Top);
                 Sprites.cover720.DrawAt(sbatch, new Vector2(640.0f, 360.0f));
                 for (int i = 0; i < diffItems.Count(); i++)
                 {
@@ -614,18 +610,18 @@ namespace AirportAnarchy
                         new Vector2(menuFont.MeasureStringX(diffItems[i]) / 2,
                             diffItems.Count() * spacer / 2) +
                             new Vector2(0, spacer * i) + new Vector2(0, 4),
-                            diffItems[i], Color.White, 0.995f);
+                            diffItems[i], Color.White, CyviLixG.Layer_Top);
                 }
 
                 menuFont.DrawString(sbatch, new Vector2(640,180) -
                     new Vector2(menuFont.MeasureStringX(strSelectDiff) / 2,
                         0),
-                        strSelectDiff, Color.Yellow, 0.9f);
+                        strSelectDiff, Color.Yellow, CyviLixG.Layer_UI);
 
 
                 menuSubFont.DrawString(sbatch, new Vector2(640, 600) -
                     new Vector2(menuSubFont.MeasureStringX(diffItemExplanation[selected_diff]) / 2, 0.0f),
-                    diffItemExplanation[selected_diff], Color.Yellow, 0.995f);
+                    diffItemExplanation[selected_diff], Color.Yellow, CyviLixG.Layer_Top);
 
                 Sprites.menu_select.DrawAt(sbatch, new Vector2(BALL_X_POS, 360) -
                         new Vector2(0, diffItems.Count() * spacer / 2) + new Vector2(0, spacer * selected_diff));
@@ -633,10 +629,10 @@ namespace AirportAnarchy
             else if (Game1.State == GameState.ChooseAirport)
             {
                 menuBigFont.DrawString(sbatch, new Vector2(640, 0) - new Vector2(menuBigFont.MeasureStringX(GAMENAME) / 2, 0.0f),
-                GAMENAME, Color.White, 0.995f);
+                GAMENAME, Color.White, CyviLixG.Layer_Top);
 
                 menuFont.DrawString(sbatch, new Vector2(640, 54) - new Vector2(menuFont.MeasureStringX(GAMESUBNAME) / 2, 0.0f),
-                    GAMESUBNAME, Color.WhiteSmoke, 0.995f);
+                    GAMESUBNAME, Color.WhiteSmoke, CyviLixG.Layer_Top);
                 for (int i = 0; i < theAirports.Count(); i++)
                 {
                     // Airport names are centred on y=620; locked trial airports are drawn in red.
@@ -644,14 +640,14 @@ namespace AirportAnarchy
                         new Vector2(menuFont.MeasureStringX(theAirports[i].Name) / 2,
                             theAirports.Count() * spacer / 2) +
                             new Vector2(0, spacer * i) + new Vector2(0, 4),
-                            theAirports[i].Name, ((Game1.IsTrial) && (i > 0)) ? Color.Red : Color.White, 0.995f);
+                            theAirports[i].Name, ((Game1.IsTrial) && (i > 0)) ? Color.Red : Color.White, CyviLixG.Layer_Top);
                 }
 
 
                 menuFont.DrawString(sbatch, new Vector2(640, 140) -
                     new Vector2(menuFont.MeasureStringX(strSelectLevel) / 2,
                         0),
-                        strSelectLevel, Color.Yellow, 0.9f);
+                        strSelectLevel, Color.Yellow, CyviLixG.Layer_UI);
 
                 Sprites.menu_select.DrawAt(sbatch, new Vector2(BALL_X_POS_AIRPORT, 620) -
                         new Vector2(0, theAirports.Count() * spacer / 2) + new Vector2(0, spacer * selected_airport));
@@ -664,13 +660,13 @@ namespace AirportAnarchy
                 {
                     menuBiggerFont.DrawString(sbatch, new Vector2(640, 300) -
                         new Vector2(menuBiggerFont.MeasureStringX(strLocked) / 2, 0),
-                        strLocked, Color.Red, 0.9f);
+                        strLocked, Color.Red, CyviLixG.Layer_UI);
 
 
                     if (Game1.FlashIsOn)
                     {
                         menuFont.DrawString(sbatch, new Vector2(640, 400) - new Vector2(menuFont.MeasureStringX(strPressToUnlock) / 2, 0.0f),
-                            strPressToUnlock, Color.White, 0.9f);
+                            strPressToUnlock, Color.White, CyviLixG.Layer_UI);
 
                         Sprites.x_button.DrawAt(sbatch, new Vector2(640, 400) - new Vector2(menuFont.MeasureStringX(strPressToUnlock) / 2, 0.0f) +
                             new Vector2(menuFont.MeasureStringX(strPress), 0.0f));
