@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using CyviLix;
 
 namespace AirportAnarchy
 {
@@ -39,7 +40,7 @@ namespace AirportAnarchy
                 spr.LoadContent(theContent, resource);
                 spr.SetAnimation(64, 64, sprCoords, false);
                 spr.centreOrigin();
-                spr.Depth = 0.6f;
+                spr.Depth = CyviLixG.Layer_Airplane;
                 spr.Scale = 0.6f;
                 spr.Active = false;
                 iEffect.Add(spr);

@@ -17,6 +17,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using CyviLix;
 #endregion
 
 namespace AirportAnarchy {
@@ -153,7 +154,7 @@ namespace AirportAnarchy {
                             new Vector2(0.0f, 0.0f),
                             SIZE_FACTOR, 
                             SpriteEffects.None, 
-                            0.7f);
+                            CyviLixG.Layer_Floater);
                         // Each glyph is drawn twice, the second copy one pixel right and up, to
                         // thicken it.
                         sbatch.Draw(secs,
@@ -164,7 +165,7 @@ namespace AirportAnarchy {
                             new Vector2(0.0f, 0.0f),
                             SIZE_FACTOR, 
                             SpriteEffects.None, 
-                            0.7f);
+                            CyviLixG.Layer_Floater);
                     }
                     // Digits are drawn right to left from the least significant, each one SPACER
                     // further left, so the start position is the last digit's spot; e.g. 123 draws
@@ -179,7 +180,7 @@ namespace AirportAnarchy {
                             new Vector2(0.0f, 0.0f),
                             SIZE_FACTOR,
                             SpriteEffects.None,
-                            0.7f);
+                            CyviLixG.Layer_Floater);
                         sbatch.Draw(font,
                             floaters[i].Position + new Vector2(1, -1) - new Vector2(SPACER * linc, 0),
                             new Rectangle(digit * 9, 0, 8, 8),
@@ -188,7 +189,7 @@ namespace AirportAnarchy {
                             new Vector2(0.0f, 0.0f),
                             SIZE_FACTOR,
                             SpriteEffects.None,
-                            0.7f);
+                            CyviLixG.Layer_Floater);
                         score /= 10;
                         linc++;
                     }
@@ -201,7 +202,7 @@ namespace AirportAnarchy {
                             new Vector2(0.0f, 0.0f),
                             SIZE_FACTOR,
                             SpriteEffects.None,
-                            0.7f);
+                            CyviLixG.Layer_Floater);
                         sbatch.Draw(font,
                             floaters[i].Position + new Vector2(1, -1) - new Vector2(SPACER * linc, 0),
                             new Rectangle(90, 0, 8, 8),
@@ -210,7 +211,7 @@ namespace AirportAnarchy {
                             new Vector2(0.0f, 0.0f),
                             SIZE_FACTOR,
                             SpriteEffects.None,
-                            0.7f);
+                            CyviLixG.Layer_Floater);
                     }
                 }
             }

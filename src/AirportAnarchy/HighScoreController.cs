@@ -107,7 +107,7 @@ namespace AirportAnarchy
             {
                 string c = (name[i] == ' ') ? "_" : name[i].ToString();
                 font.DrawString(sbatch, pos + new Vector2(i * width + (width - font.MeasureStringX(c)) / 2, 0), c,
-                    (i == cursor) ? Color.Yellow : Color.White, 0.9f);
+                    (i == cursor) ? Color.Yellow : Color.White, CyviLixG.Layer_UI);
             }
         }
 
@@ -118,17 +118,17 @@ namespace AirportAnarchy
         {
             List<HighScore> scores = Game1.saveGameData.ScoreList[mode * 10 + level];
 
-            bigFont.DrawString(sbatch, new Vector2(640 - bigFont.MeasureStringX(strHighScores) / 2, 20), strHighScores, Color.White, 0.995f);
-            font.DrawString(sbatch, new Vector2(640 - font.MeasureStringX(airportNames[level]) / 2, 100), airportNames[level], Color.Yellow, 0.995f);
-            font.DrawString(sbatch, new Vector2(640 - font.MeasureStringX(modeNames[mode]) / 2, 150), modeNames[mode], Color.DeepSkyBlue, 0.995f);
+            bigFont.DrawString(sbatch, new Vector2(640 - bigFont.MeasureStringX(strHighScores) / 2, 20), strHighScores, Color.White, CyviLixG.Layer_Top);
+            font.DrawString(sbatch, new Vector2(640 - font.MeasureStringX(airportNames[level]) / 2, 100), airportNames[level], Color.Yellow, CyviLixG.Layer_Top);
+            font.DrawString(sbatch, new Vector2(640 - font.MeasureStringX(modeNames[mode]) / 2, 150), modeNames[mode], Color.DeepSkyBlue, CyviLixG.Layer_Top);
 
             for (int i = 0; i < scores.Count; i++)
             {
                 float y = 240 + i * 60;
                 string rank = (i + 1).ToString();
-                font.DrawString(sbatch, new Vector2(360 - font.MeasureStringX(rank), y), rank, Color.Yellow, 0.995f);
-                font.DrawString(sbatch, new Vector2(420, y), scores[i].Name, Color.White, 0.995f);
-                font.DrawString(sbatch, new Vector2(920 - font.MeasureStringX(scores[i].ScoreString), y), scores[i].ScoreString, Color.White, 0.995f);
+                font.DrawString(sbatch, new Vector2(360 - font.MeasureStringX(rank), y), rank, Color.Yellow, CyviLixG.Layer_Top);
+                font.DrawString(sbatch, new Vector2(420, y), scores[i].Name, Color.White, CyviLixG.Layer_Top);
+                font.DrawString(sbatch, new Vector2(920 - font.MeasureStringX(scores[i].ScoreString), y), scores[i].ScoreString, Color.White, CyviLixG.Layer_Top);
             }
         }
     }

@@ -39,7 +39,7 @@ namespace AirportAnarchy
 		static public void SetVolume(float theVol)
 		{
 			// Music is scaled to a fifth of the given volume, e.g. 1.0 gives 0.2.
-			MediaPlayer.Volume = theVol * 0.2f;
+			MediaPlayer.Volume = theVol * CyviLixG.MaxVolume;
 		}
 
 		static public void PlayLevel(int thePtr)

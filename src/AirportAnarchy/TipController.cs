@@ -57,11 +57,11 @@ namespace AirportAnarchy {
                 int ydist = theFont.MeasureStringY();
                 for(int i = 0; i < c; i++) {
                     theFont.DrawString(sbatch, thePos -
-                        new Vector2((int)theFont.MeasureStringX(tips[tipptr][i]) / 2, 
+                        new Vector2(theFont.MeasureStringX(tips[tipptr][i]) / 2, 
                         -theFont.MeasureStringY() / 2) -
                         new Vector2(0, (ydist * (c - 1))/2) +
                         new Vector2(0, ((i - 1) * ydist)),
-                        tips[tipptr][i], Color.SeaShell, 0.9f);
+                        tips[tipptr][i], Color.SeaShell, CyviLixG.Layer_UI);
                 }
             }
         }

@@ -46,7 +46,7 @@ namespace CyviLix
             for (int i = 0; i < theMessages.Length; i++)
             {
                 t1.Add(theMessages[i]);
-                var xPos = (int)((1280 - mainFont.MeasureString(theMessages[i]).X) / 2);
+                var xPos = (int)((CyviLixG.XRes - mainFont.MeasureString(theMessages[i]).X) / 2);
                 var yPos = 360 - (theMessages.Length/2)*mainYOffsetInc + i*mainYOffsetInc;
                 t2.Add(new Vector2(xPos, yPos));
             }
@@ -59,11 +59,11 @@ namespace CyviLix
         public static void Draw(SpriteBatch sbatch)
         {
             sbatch.Draw(background, new Vector2(0, 0), null, Color.White,
-                        0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0.05f);
+                        0, new Vector2(0, 0), 1.0f, SpriteEffects.None, CyviLixG.Layer_Background);
 
             for (int i = 0; i < mainMessages.Count; i++)
             {
-                sbatch.DrawStringShadow(mainFont, mainMessages[i], mainMessagePos[i], mainColor, 0.0f, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0.9f);
+                sbatch.DrawStringShadow(mainFont, mainMessages[i], mainMessagePos[i], mainColor, 0.0f, new Vector2(0, 0), 1.0f, SpriteEffects.None, CyviLixG.Layer_UI);
             }
         }
     }
