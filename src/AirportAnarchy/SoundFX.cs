@@ -63,7 +63,7 @@ namespace AirportAnarchy
         // Stop the specifed sound effect
         public static void Stop(string key)
         {
-            // There's some dodgy XrossIndie platform idiosyncracy here
+            // There's some dodgy Xbox LIVE Indie Games platform idiosyncracy here
             if (key != "")
                 sounds[key].Stop();
         }

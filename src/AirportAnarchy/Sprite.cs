@@ -319,7 +319,7 @@ namespace AirportAnarchy
             for (int i = 0; i < num; i++)
             {
                 // Debug lines are drawn at depth 1.0, in front of everything else.
-                SpriteBatch.Draw(mDot, start + (float)i * norm, null, mDotCol, 0.0f, new Vector2(0, 0), 1.0f, SpriteEffects.None, 1.0f);
+                SpriteBatch.Draw(mDot, start + i * norm, null, mDotCol, 0.0f, new Vector2(0, 0), 1.0f, SpriteEffects.None, 1.0f);
             }
         }
 
@@ -389,8 +389,8 @@ namespace AirportAnarchy
 
                     // Worked example: with a 2-second fade, after 0.5 s the ratio is 0.25 and the
                     // alpha is 63.
-                    Col = Color.Lerp(Color.Black, FadeInColor, (float)(FadeInCurrent) / (float)(FadeInTarget));
-                    Col.A = (Byte)(255 * ((float)(FadeInCurrent) / (float)(FadeInTarget)));
+                    Col = Color.Lerp(Color.Black, FadeInColor, FadeInCurrent / FadeInTarget);
+                    Col.A = (Byte)(255 * (FadeInCurrent / FadeInTarget));
                 }
 
                 //FadeOut animation
@@ -399,8 +399,8 @@ namespace AirportAnarchy
                     // Step fadeOut and modify the colour
                     FadeOutCurrent = MathHelper.Clamp(FadeOutCurrent + elapsedTime, 0, FadeOutTarget);
 
-                    Col = Color.Lerp(Color.White, FadeOutColor, (float)(FadeOutCurrent) / (float)(FadeOutTarget));
-                    Col.A = (Byte)(255 - 255 * ((float)(FadeOutCurrent) / (float)(FadeOutTarget)));
+                    Col = Color.Lerp(Color.White, FadeOutColor, FadeOutCurrent / FadeOutTarget);
+                    Col.A = (Byte)(255 - 255 * (FadeOutCurrent / FadeOutTarget));
                 }          
 
                 // For animations check if we need to swap frames

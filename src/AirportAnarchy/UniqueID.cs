@@ -16,9 +16,9 @@ namespace AirportAnarchy {
 			ids = new List<string>();
 			inUse = new Dictionary<string,bool>();
 			for (int i = 0; i < UniqueID.CountID; i++) {
-				String var = i.ToString("000");
-				UniqueID.ids.Add(var);
-				UniqueID.inUse.Add(var, false);
+				String id = i.ToString("000");
+				UniqueID.ids.Add(id);
+				UniqueID.inUse.Add(id, false);
 			}
 			UniqueID.nextId = 0;
 			// Scrambles the order with 5000 random swaps. Initialise must run before GetNextID.
