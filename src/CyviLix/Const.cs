@@ -49,7 +49,7 @@ namespace CyviLix
         public const int CRASH = -40000;
         public const int ABORT_LANDING = -5000;
         /// <summary>
-        /// Count tied to the abort-landing penalty; its use is not shown here.
+        /// Spawn decay steps that an aborted landing costs in endless mode.
         /// </summary>
         public const int ABORT_LANDING_PENALTY_COUNT = 5;
 
